@@ -9,6 +9,7 @@ using System.Drawing.Imaging;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using AliV2CR;
+using Ds.Hc.HsIni;
 
 namespace GalriNex
 {
@@ -742,10 +743,10 @@ namespace GalriNex
                 string txRequestData = sysTimeGMT8 + GParam._spay_sp + payinfo.evmetor_pay_id;
 
                 StringBuilder strenc = new StringBuilder(2000);
-                RsaHelper.LibVersion(strenc, 2000);
+                RsaHelper.GetVer(strenc, 2000);
                 reqParam.version = strenc.ToString();
 
-                RsaHelper.RsaEncrypt(txRequestData, strenc, 2000);
+                RsaHelper.GetEnc(txRequestData, strenc, 2000);
 
                 reqParam.request_data = strenc.ToString();
                 GLog.WLog("GetMchName");

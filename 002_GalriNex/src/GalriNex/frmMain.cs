@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
 using AliV2CR;
+using Ds.Hc.HsIni;
 using System.IO;
 using Newtonsoft.Json;
 using System.Reflection;
