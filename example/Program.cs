@@ -1,8 +1,11 @@
 // The cashier software's part, played by a short program: one command per part.
 //   dto FILE [ZONE]     reads a Bill from a JSON file and prints it serialized again; with ZONE, the time there
 //   galrinex FILE       calls GalriNex's PayMain.Main on the EvmetorPayInfo in FILE and prints what it returns
+//   dortelor FILE       the same with DorteLor's PayMain
+//   dortelor --enc AMOUNT  prints AMOUNT encrypted for total_amount_enc, with the public half of DorteLor's key
 using System;
 using System.IO;
+using System.Security.Cryptography;
 using System.Text;
 using MellaFen.Restaurant.DtoModel;
 using MellaFen.Restaurant.DtoModel.Entities;
@@ -10,7 +13,7 @@ using Newtonsoft.Json;
 
 namespace Example
 {
-    static class Program
+    public static class Program
     {
         [STAThread]
         static int Main(string[] args)
@@ -29,9 +32,32 @@ namespace Example
                 case "galrinex":
                     Print(new GalriNex.PayMain().Main(Read<GalriNex.EvmetorPayInfo>(args[1])));
                     return 0;
+                case "dortelor":
+                    if (args[1] == "--enc" && args.Length > 2)
+                    {
+                        Console.WriteLine(EncryptAmount(args[2]));
+                        return 0;
+                    }
+                    Print(new DorteLor.PayMain().Main(Read<GalriNex.EvmetorPayInfo>(args[1])));
+                    return 0;
             }
-            Console.Error.WriteLine("usage: Example.exe dto FILE [ZONE] | galrinex FILE");
+            Console.Error.WriteLine("usage: Example.exe dto FILE [ZONE] | galrinex FILE | dortelor FILE | dortelor --enc AMOUNT");
             return 2;
+        }
+
+        /// <summary>
+        /// The amount as the cashier sends it in total_amount_enc: RSA-encrypted with the public half of the key that ships with DorteLor.
+        /// </summary>
+        public static string EncryptAmount(string amount)
+        {
+            using (RSACryptoServiceProvider key = new RSACryptoServiceProvider())
+            using (RSACryptoServiceProvider publicHalf = new RSACryptoServiceProvider())
+            using (StreamReader xml = new StreamReader(typeof(DorteLor.DllChecker).Assembly.GetManifestResourceStream("DllChecker.key.xml")))
+            {
+                key.FromXmlString(xml.ReadToEnd());
+                publicHalf.ImportParameters(key.ExportParameters(false));
+                return Convert.ToBase64String(publicHalf.Encrypt(Encoding.UTF8.GetBytes(amount), false));
+            }
         }
 
         static T Read<T>(string file)

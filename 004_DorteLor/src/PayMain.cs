@@ -13,6 +13,10 @@ using System.Net.NetworkInformation;//for NetworkInterface
 using System.Net;
 using System.Net.Sockets;
 using System.Xml;
+using AliV2CR;
+using Ds.Hc.HsIni;
+using EvmeTorPay;
+using GalriNex;
 
 namespace DorteLor
 {

@@ -67,6 +67,11 @@ namespace AliV2CR
         public static string _payWayName = "移动支付";
 
         /// <summary>
+        /// 支付通道，记在 CfgIniName 中
+        /// </summary>
+        public static string evmetor_pay_channel = "";
+
+        /// <summary>
         /// 待加密字段之间的分隔符
         /// </summary>
         public static string _spay_sp = "|";

@@ -7,7 +7,7 @@ namespace AliV2CR
         /// <summary>
         /// 转为decimal，不能转换时为0
         /// </summary>
-        public static decimal TryDec(string s)
+        public static decimal TryDec(this string s)
         {
             decimal d;
             return decimal.TryParse((s ?? "").Trim(), out d) ? d : 0;

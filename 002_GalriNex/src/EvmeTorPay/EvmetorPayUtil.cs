@@ -21,6 +21,7 @@ namespace EvmeTorPay
         public string total_amount { get; set; }
         public DateTime order_time { get; set; }
         public string pay_way { get; set; }
+        public string trade_no { get; set; }
     }
 
     public static class EvmetorPayUtil
@@ -116,6 +117,20 @@ namespace EvmeTorPay
         static string HistoryFile()
         {
             return Path.Combine(AssemblyFolder(), "EvmetorPayHistoryOrder", "EvmetorPayHistoryOrder_" + DateTime.Now.ToString("yyyy-MM-dd") + ".txt");
+        }
+
+        /// <summary>
+        /// 把交易单号写到当日历史订单文件中这笔订单上
+        /// </summary>
+        public static void WriteBackTradeNo(string out_trade_no, string trade_no)
+        {
+            List<history_order> lst = ReadHistory();
+            history_order order = lst.Find(o => o.out_trade_no == out_trade_no);
+            if (order != null)
+            {
+                order.trade_no = trade_no;
+                WriteHistory(lst);
+            }
         }
 
         internal static List<history_order> ReadHistory()

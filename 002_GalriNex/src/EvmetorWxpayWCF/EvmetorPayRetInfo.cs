@@ -18,5 +18,14 @@ namespace EvmetorWxpayWCF
         public string trade_no { get; set; }
         public string out_trade_no { get; set; }
         public string total_amount { get; set; }
+        public string evmetor_pay_channel { get; set; }
+        /// <summary>
+        /// WX 或 ALI
+        /// </summary>
+        public string pay_way { get; set; }
+        public string trade_time { get; set; }
+        public string third_trade_no { get; set; }
+        public string attach { get; set; }
+        public string wft_pay_info { get; set; }
     }
 }

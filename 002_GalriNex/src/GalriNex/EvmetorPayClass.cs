@@ -305,6 +305,56 @@ namespace GalriNex
         public string evmetor_is_checkorder { get; set; }
 
         /// <summary>
+        /// 威富通商户号
+        /// </summary>
+        public string SwfitpassMchNo { get; set; }
+
+        /// <summary>
+        /// 商户私钥
+        /// </summary>
+        public string mch_pri_key { get; set; }
+
+        /// <summary>
+        /// 平台公钥
+        /// </summary>
+        public string plat_pub_key { get; set; }
+
+        /// <summary>
+        /// RSA加密的支付金额，不为空时解密后作为 total_amount
+        /// </summary>
+        public string total_amount_enc { get; set; }
+
+        /// <summary>
+        /// 1：网页调用，提示不弹窗，放在返回的 msg 中
+        /// </summary>
+        public int is_web { get; set; }
+
+        /// <summary>
+        /// 加密锁序列号
+        /// </summary>
+        public string lock_serial_no { get; set; }
+
+        /// <summary>
+        /// 1：使用收银端传入的商户单号
+        /// </summary>
+        public string cust_out_trade_no { get; set; }
+
+        /// <summary>
+        /// 微信公众号支付授权目录
+        /// </summary>
+        public string path { get; set; }
+
+        /// <summary>
+        /// 微信公众号APPID
+        /// </summary>
+        public string appid { get; set; }
+
+        /// <summary>
+        /// 推荐关注的公众号APPID
+        /// </summary>
+        public string subscribeAppid { get; set; }
+
+        /// <summary>
         /// 浅拷贝
         /// </summary>
         /// <returns></returns>
@@ -403,6 +453,36 @@ namespace GalriNex
         /// 支付状态 WAIT_BUYER_PAY 等待，TRADE_SUCCESS 结束
         /// </summary>
         public string trade_status { get; set; }
+
+        /// <summary>
+        /// 返回信息，出错时为原因
+        /// </summary>
+        public string msg { get; set; }
+
+        /// <summary>
+        /// 支付服务返回码：SUCCESS FAIL
+        /// </summary>
+        public string code { get; set; }
+
+        /// <summary>
+        /// 支付通道
+        /// </summary>
+        public string evmetor_pay_channel { get; set; }
+
+        /// <summary>
+        /// 第三方交易单号
+        /// </summary>
+        public string third_trade_no { get; set; }
+
+        /// <summary>
+        /// 附加数据
+        /// </summary>
+        public string attach { get; set; }
+
+        /// <summary>
+        /// 公众号支付的支付参数
+        /// </summary>
+        public string wft_pay_info { get; set; }
         #region default constructor
         public PayReturnToProduct()
         {

@@ -98,5 +98,6 @@ namespace GalriNex
     public class MchInfoOut
     {
         public string merchant_name { get; set; }
+        public string evmetor_pay_channel { get; set; }
     }
 }
