@@ -1,7 +1,9 @@
 // The cashier software's part, played by a short program: one command per part.
 //   dto FILE [ZONE]     reads a Bill from a JSON file and prints it serialized again; with ZONE, the time there
 //   galrinex FILE       calls GalriNex's PayMain.Main on the EvmetorPayInfo in FILE and prints what it returns
-//   dortelor FILE       the same with DorteLor's PayMain
+//   dalrevo METHOD FILE creates DalreVo's FrmMain for the WxPayInfo in FILE, shows it (METHOD dialog) or calls
+//                       the public method named, and prints the WxReturnToProduct
+//   dortelor FILE       the same as galrinex with DorteLor's PayMain
 //   dortelor --enc AMOUNT  prints AMOUNT encrypted for total_amount_enc, with the public half of DorteLor's key
 using System;
 using System.IO;
@@ -32,6 +34,19 @@ namespace Example
                 case "galrinex":
                     Print(new GalriNex.PayMain().Main(Read<GalriNex.EvmetorPayInfo>(args[1])));
                     return 0;
+                case "dalrevo":
+                    DalreVo.WxReturnToProduct rt = new DalreVo.WxReturnToProduct();
+                    DalreVo.FrmMain frm = new DalreVo.FrmMain(Read<DalreVo.WxPayInfo>(args[2]), rt);
+                    if (args[1] == "dialog")
+                    {
+                        frm.ShowDialog();
+                    }
+                    else
+                    {
+                        typeof(DalreVo.FrmMain).GetMethod(args[1], new Type[0]).Invoke(frm, null);
+                    }
+                    Print(rt);
+                    return 0;
                 case "dortelor":
                     if (args[1] == "--enc" && args.Length > 2)
                     {
@@ -41,7 +56,7 @@ namespace Example
                     Print(new DorteLor.PayMain().Main(Read<GalriNex.EvmetorPayInfo>(args[1])));
                     return 0;
             }
-            Console.Error.WriteLine("usage: Example.exe dto FILE [ZONE] | galrinex FILE | dortelor FILE | dortelor --enc AMOUNT");
+            Console.Error.WriteLine("usage: Example.exe dto FILE [ZONE] | galrinex FILE | dalrevo METHOD FILE | dortelor FILE | dortelor --enc AMOUNT");
             return 2;
         }
 

@@ -100,13 +100,34 @@ namespace Tests
         /// <summary>Presses a key on the form; what it opens may stay open, so the test does not wait for it.</summary>
         public static void Key(Form form, Keys key)
         {
-            form.BeginInvoke((MethodInvoker)(() => Raise(form, "OnKeyDown", new KeyEventArgs(key))));
+            Act(form, () => Raise(form, "OnKeyDown", new KeyEventArgs(key)));
         }
 
         /// <summary>Clicks a control by name, like the mouse would.</summary>
         public static void Click(Form form, string control)
         {
-            form.BeginInvoke((MethodInvoker)(() => Raise(form.Controls.Find(control, true)[0], "OnClick", EventArgs.Empty)));
+            Act(form, () => Raise(form.Controls.Find(control, true)[0], "OnClick", EventArgs.Empty));
+        }
+
+        /// <summary>
+        /// Does the action on the form's thread once the form has been shown and no dialog is open over it,
+        /// as the cashier's key or click only reaches it then.
+        /// </summary>
+        static void Act(Form form, Action action)
+        {
+            form.BeginInvoke((MethodInvoker)(() =>
+            {
+                if (form.Enabled && (bool)typeof(Form).GetField("shown_raised", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form))
+                {
+                    action();
+                    return;
+                }
+                ThreadPool.QueueUserWorkItem(state =>
+                {
+                    Thread.Sleep(100);
+                    Act(form, action);
+                });
+            }));
         }
 
         /// <summary>Waits for a message box, answers it with the named button and returns its message.</summary>

@@ -11,6 +11,8 @@ using ThoughtWorks.QRCode.Codec;
 using Newtonsoft.Json;
 using Ds.Hc.HsIni;
 using DalreVo.Properties;
+using AliV2CR;
+using GalriNex;
 using System.Text;
 
 namespace DalreVo

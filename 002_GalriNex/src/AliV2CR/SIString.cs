@@ -14,6 +14,15 @@ namespace AliV2CR
         }
 
         /// <summary>
+        /// 转为int，不能转换时为0
+        /// </summary>
+        public static int TryInt(string s)
+        {
+            int i;
+            return int.TryParse((s ?? "").Trim(), out i) ? i : 0;
+        }
+
+        /// <summary>
         /// 转为DateTime，不能转换时为def
         /// </summary>
         public static DateTime TryDateTime(object o, DateTime def)

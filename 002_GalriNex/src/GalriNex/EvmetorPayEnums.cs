@@ -7,7 +7,11 @@ namespace GalriNex
     {
         pay,
         refund,
-        payquery
+        payquery,
+        /// <summary>
+        /// 支付前检查网络
+        /// </summary>
+        testbeforepay
     }
 
     /// <summary>
