@@ -45,6 +45,17 @@ namespace Tests
             return payinfo;
         }
 
+        /// <summary>A refund of part of a paid order, by the interface given.</summary>
+        static EvmetorPayInfo RefundOf(EvmetorPayInfo paid, int interfaceType, string amount)
+        {
+            EvmetorPayInfo refund = PayInfo(interfaceType, paid.total_amount);
+            refund.out_trade_no = paid.out_trade_no;
+            refund.OrgTradeTime = "2026-01-01 10:00:00";
+            refund.pay_way = "WX";
+            refund.refund_amount = amount;
+            return refund;
+        }
+
         [Fact]
         public void BarcodePayDialogNeedsTheLibDll()
         {
@@ -63,13 +74,8 @@ namespace Tests
         public void RefundRunsInTheDialogOfPart002()
         {
             EvmetorPayInfo paid = Paid("40.00");
-            EvmetorPayInfo refund = PayInfo(1, "40.00");
-            refund.out_trade_no = paid.out_trade_no;
-            refund.OrgTradeTime = "2026-01-01 10:00:00";
-            refund.pay_way = "WX";
-            refund.refund_amount = "15.00";
 
-            PayReturnToProduct rt = Main(refund);
+            PayReturnToProduct rt = Main(RefundOf(paid, 1, "15.00"));
 
             Assert.Equal(1, rt.tradeflag);
             Assert.Equal(paid.out_trade_no, rt.out_trade_no);
@@ -170,11 +176,7 @@ namespace Tests
         public void RefundWithoutDialogThenItsQuery()
         {
             EvmetorPayInfo paid = Paid("50.00");
-            EvmetorPayInfo refund = PayInfo(11, "50.00");
-            refund.out_trade_no = paid.out_trade_no;
-            refund.OrgTradeTime = "2026-01-01 10:00:00";
-            refund.pay_way = "WX";
-            refund.refund_amount = "20.00";
+            EvmetorPayInfo refund = RefundOf(paid, 11, "20.00");
 
             PayReturnToProduct refunded = Main(refund);
             Assert.Equal(1, refunded.tradeflag);

@@ -41,10 +41,11 @@ namespace GalriNex
             }
             if (tradeType == MyTradeType.pay)
             {
-                foreach (string[] kv in new[] { new[] { "out_trade_no", payinfo.out_trade_no }, new[] { "flow_no", payinfo.flow_no }, new[] { "total_amount", payinfo.total_amount }, new[] { "pay_way", payinfo.pay_way }, new[] { "OrgTradeTime", payinfo.OrgTradeTime } })
-                {
-                    SIIniFile.SetLocalSysParam(GParam.IniSectionName, kv[0], kv[1] ?? "", GParam.EvmetorPayLastQueryOrderIniFname);
-                }
+                SIIniFile.SetLocalSysParam(GParam.IniSectionName, "out_trade_no", payinfo.out_trade_no, GParam.EvmetorPayLastQueryOrderIniFname);
+                SIIniFile.SetLocalSysParam(GParam.IniSectionName, "flow_no", payinfo.flow_no, GParam.EvmetorPayLastQueryOrderIniFname);
+                SIIniFile.SetLocalSysParam(GParam.IniSectionName, "total_amount", payinfo.total_amount, GParam.EvmetorPayLastQueryOrderIniFname);
+                SIIniFile.SetLocalSysParam(GParam.IniSectionName, "pay_way", payinfo.pay_way, GParam.EvmetorPayLastQueryOrderIniFname);
+                SIIniFile.SetLocalSysParam(GParam.IniSectionName, "OrgTradeTime", payinfo.OrgTradeTime, GParam.EvmetorPayLastQueryOrderIniFname);
                 WriteLastOrderTxt(payinfo);
                 ShowMsg("正在支付，商户单号：" + payinfo.out_trade_no);
                 if (Ended(Post("tradepay")) || !Wait(QuerySeconds))
