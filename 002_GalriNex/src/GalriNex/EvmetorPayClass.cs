@@ -305,7 +305,7 @@ namespace GalriNex
         public string evmetor_is_checkorder { get; set; }
 
         /// <summary>
-        /// 威富通商户号
+        /// 支付通道的商户号
         /// </summary>
         public string SwfitpassMchNo { get; set; }
 
