@@ -7,7 +7,7 @@ using AliV2CR;
 namespace GalriNex
 {
     /// <summary>
-    /// 等待窗体的基类：显示交易进度，交易在后台线程进行，完成后关闭。
+    /// 等待窗体的基类：模态显示交易进度，交易在后台线程进行，完成后关闭。
     /// 取消按钮在 GParam.CancelButtonEnableTrigger 秒后可用，按下后 ManualCancel 为 true。
     /// </summary>
     public class FrmWait : Form
@@ -50,7 +50,7 @@ namespace GalriNex
             {
                 ManualCancel = true;
                 cancelled.Set();
-                Close();
+                DialogResult = DialogResult.Cancel;
             };
             Controls.Add(lblMsg);
             Controls.Add(btnCancel);
@@ -91,7 +91,7 @@ namespace GalriNex
                 GLog.WLog(GetType().Name + "：" + MU.GED(ex));
                 LabelReturnMsg = ex.Message;
             }
-            OnUi(Close);
+            OnUi(delegate { DialogResult = DialogResult.OK; });
         }
 
         /// <summary>
