@@ -15,7 +15,6 @@ namespace DalreVo
     /// </summary>
     public class FrmWaitWx : FrmWait
     {
-        const int QuerySeconds = 3;
         readonly WxPayInfo payinfo;
         readonly WxPayInfo copyPay;
         readonly MyTradeType tradeType;
@@ -94,18 +93,7 @@ namespace DalreVo
                     }
                     break;
             }
-            while (!Ended(QueryCore()))
-            {
-                if (QueryThenCloseWin)
-                {
-                    LabelReturnMsg = "订单尚未支付成功：" + trade_status;
-                    return;
-                }
-                if (!Wait(QuerySeconds))
-                {
-                    return;
-                }
-            }
+            QueryUntilEnd(() => Ended(QueryCore()), () => "订单尚未支付成功：" + trade_status);
         }
 
         string Post(string action)

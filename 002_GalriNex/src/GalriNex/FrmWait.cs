@@ -12,6 +12,11 @@ namespace GalriNex
     /// </summary>
     public class FrmWait : Form
     {
+        /// <summary>
+        /// 两次查询之间的秒数
+        /// </summary>
+        protected const int QuerySeconds = 3;
+
         readonly Label lblMsg = new Label();
         readonly Button btnCancel = new Button();
         readonly System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
@@ -112,6 +117,26 @@ namespace GalriNex
         protected bool Wait(int waitSeconds)
         {
             return !cancelled.WaitOne(waitSeconds * 1000);
+        }
+
+        /// <summary>
+        /// 每隔 QuerySeconds 秒查询一次，直到 queryEnded 返回 true 或收银员取消；
+        /// 手工核销（QueryThenCloseWin）只查一次，未结束时 LabelReturnMsg 为 unpaid 给出的原因
+        /// </summary>
+        protected void QueryUntilEnd(Func<bool> queryEnded, Func<string> unpaid)
+        {
+            while (!queryEnded())
+            {
+                if (QueryThenCloseWin)
+                {
+                    LabelReturnMsg = unpaid();
+                    return;
+                }
+                if (!Wait(QuerySeconds))
+                {
+                    return;
+                }
+            }
         }
 
         void OnUi(MethodInvoker action)

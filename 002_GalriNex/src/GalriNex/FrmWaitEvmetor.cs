@@ -15,7 +15,6 @@ namespace GalriNex
     /// </summary>
     public class FrmWaitEvmetor : FrmWait
     {
-        const int QuerySeconds = 3;
         readonly EvmetorPayInfo payinfo;
         readonly EvmetorPayInfo copyPay;
         readonly MyTradeType tradeType;
@@ -53,18 +52,7 @@ namespace GalriNex
                     return;
                 }
             }
-            while (!Ended(Post("tradequery")))
-            {
-                if (QueryThenCloseWin)
-                {
-                    LabelReturnMsg = "订单尚未支付成功，请稍后再核销。";
-                    return;
-                }
-                if (!Wait(QuerySeconds))
-                {
-                    return;
-                }
-            }
+            QueryUntilEnd(() => Ended(Post("tradequery")), () => "订单尚未支付成功，请稍后再核销。");
         }
 
         EvmetorPayRetInfo Post(string action)
