@@ -122,6 +122,13 @@ namespace Tests
             Func<WxReturnToProduct> call = Start(refund);
             Assert.Contains("退款金额超过可退金额", Cashier.Answer("OK"));
             Assert.Equal(0, call().wxpay_tradeflag);
+
+            refund.refund_fee = 0;
+            call = Start(refund);
+            Form main = Dialog();
+            Cashier.Until(() => Cashier.Text(main, "lblMessage") == "退货微信付款金额不能大于等于0");
+            Cashier.Key(main, Keys.Escape);
+            Assert.Equal(0, call().wxpay_tradeflag);
         }
 
         [Fact]
@@ -195,6 +202,7 @@ namespace Tests
             WxReturnToProduct rt = Paid(500);
             Assert.Equal("SUCCESS", SIIniFile.GetLocalSysParam("Wxpay", "return_code", "", ini));
             Assert.Equal("SUCCESS", SIIniFile.GetLocalSysParam("Wxpay", "result_code", "", ini));
+            Assert.StartsWith("[Wxpay]", System.Text.Encoding.ASCII.GetString(File.ReadAllBytes(ini)));
             Assert.NotEmpty(rt.transaction_id);
 
             File.Delete(ini);

@@ -384,6 +384,7 @@ namespace DalreVo
 
                     TopMost = false;
                     btnOk_Click(null, null);
+                    isBusy = false;
                 }
                 if (!string.IsNullOrEmpty(GParam.WindowMax) && GParam.WindowMax == "1")
                 {

@@ -34,7 +34,7 @@ namespace Ds.Hc.HsIni
                 lines.Add("[" + section + "]");
                 lines.Add(key + "=" + value);
             }
-            File.WriteAllLines(fileName, lines, Encoding.UTF8);
+            File.WriteAllLines(fileName, lines, new UTF8Encoding(false));
         }
 
         /// <summary>
