@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Text;
 using System.Windows.Forms;
 using AliV2CR;
 using Ds.Hc.HsIni;
@@ -133,6 +135,13 @@ namespace Tests
 
             refund.refund_amount = "25.00";
             Assert.Equal(0, Cashier.Start(() => new PayMain().Main(refund))().tradeflag);
+
+            refund.refund_amount = "0";
+            Func<PayReturnToProduct> call = Main(refund);
+            FrmMain main = Cashier.WaitFor<FrmMain>();
+            Cashier.Until(() => Cashier.Text(main, "lblMessage") == "退货付款金额不能大于等于0");
+            Cashier.Key(main, Keys.Escape);
+            Assert.Equal(0, call().tradeflag);
         }
 
         [Fact]
@@ -168,6 +177,33 @@ namespace Tests
             Assert.Equal(paid.out_trade_no, rt.out_trade_no);
             Assert.Equal("QueryOrder", rt.PayCliOperType);
             Assert.Equal(8.00m, rt.total_amount);
+
+            // A check that fails leaves the sale as it was: back at the pay panel the sale's own amount is paid.
+            EvmetorPayInfo refused = PayInfo(0, "2000.00");
+            call = Main(refused);
+            main = Cashier.WaitFor<FrmMain>();
+            Scan(main, "991234567890123456");
+            Cashier.Until(() => Cashier.Text(main, "lblMessage").StartsWith("付款码无效"));
+            Cashier.Key(main, Keys.Escape);
+            call();
+
+            payinfo = PayInfo(0, "1.00");
+            call = Main(payinfo);
+            main = Cashier.WaitFor<FrmMain>();
+            Cashier.Key(main, Keys.F2);
+            grid = (DataGridView)Cashier.Find(main, "dgvMain");
+            Cashier.Until(() => Cashier.On(main, () => grid.Rows.Count) >= 3);
+            Cashier.On(main, () => grid.CurrentCell = grid.Rows.Cast<DataGridViewRow>().First(r => (string)r.Cells["col_out_trade_no"].Value == refused.out_trade_no).Cells[0]);
+            Cashier.Key(main, Keys.F3);
+            Cashier.Until(() => Cashier.Text(main, "lblChkRst") == "订单不存在");
+            Cashier.Key(main, Keys.F1);
+            Scan(main, WxCode);
+            rt = call();
+
+            Assert.Equal(1, rt.tradeflag);
+            Assert.Equal(1.00m, rt.total_amount);
+            Assert.Equal(payinfo.out_trade_no, rt.out_trade_no);
+            Assert.Null(payinfo.evmetor_is_checkorder);
         }
 
         [Fact]
@@ -258,6 +294,28 @@ namespace Tests
         {
             Assert.Equal(new[] { "WX", "WX", "", "ALI", "ALI", "", "" },
                 new[] { "10", "159", "16", "25", "30123", "31", "1" }.Select(EvmetorPayUtil.MobilePayWay).ToArray());
+        }
+
+        [Fact]
+        public void DownloadReplacesALongerFile()
+        {
+            HttpListener server = new HttpListener();
+            server.Prefixes.Add("http://127.0.0.1:18919/");
+            server.Start();
+            server.BeginGetContext(r =>
+            {
+                HttpListenerResponse response = server.EndGetContext(r).Response;
+                response.OutputStream.Write(Encoding.ASCII.GetBytes("new"), 0, 3);
+                response.Close();
+            }, null);
+            string file = Path.GetTempFileName();
+            File.WriteAllText(file, "an older and longer file");
+
+            MU.DownLoadFile("http://127.0.0.1:18919/file", file);
+            server.Stop();
+
+            Assert.Equal("new", File.ReadAllText(file));
+            File.Delete(file);
         }
 
         [Fact]

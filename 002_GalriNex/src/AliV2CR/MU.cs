@@ -125,25 +125,27 @@ namespace AliV2CR
         {
             HttpWebRequest requestd = (HttpWebRequest)HttpWebRequest.Create(URL);
             requestd.Method = "GET";
-            HttpWebResponse responsed = (HttpWebResponse)requestd.GetResponse();
-            var length = responsed.ContentLength;
-            var responseStream = responsed.GetResponseStream();
-            var fsd = new FileStream(FileFullName, FileMode.OpenOrCreate, FileAccess.Write);
-            long index = 0;
-            byte[] bufferd = new byte[1024];             //分段下载 
-
-            int i = responseStream.Read(bufferd, 0, bufferd.Length);
-            while (i > 0)
+            using (HttpWebResponse responsed = (HttpWebResponse)requestd.GetResponse())
+            using (var responseStream = responsed.GetResponseStream())
+            using (var fsd = new FileStream(FileFullName, FileMode.Create, FileAccess.Write))
             {
-                index = i + index;
-                Application.DoEvents();
-                fsd.Write(bufferd, 0, i);
-                fsd.Flush();
-                i = responseStream.Read(bufferd, 0, bufferd.Length);
+                var length = responsed.ContentLength;
+                long index = 0;
+                byte[] bufferd = new byte[1024];             //分段下载 
 
+                int i = responseStream.Read(bufferd, 0, bufferd.Length);
+                while (i > 0)
+                {
+                    index = i + index;
+                    Application.DoEvents();
+                    fsd.Write(bufferd, 0, i);
+                    fsd.Flush();
+                    i = responseStream.Read(bufferd, 0, bufferd.Length);
+
+                }
+                fsd.Close();
+                responseStream.Close();
             }
-            fsd.Close();
-            responseStream.Close();
 
             System.Threading.Thread.Sleep(500);
         }

@@ -78,7 +78,7 @@ namespace EvmeTorPay
             StringBuilder no = new StringBuilder(softdogid.Substring(0, Math.Min(8, softdogid.Length)) + payinfo.branch_no + payinfo.flow_no);
             for (int i = 1; i <= GParam.RandomNoLen; i++)
             {
-                no.Append(res.Next(9));
+                no.Append(res.Next(10));
             }
             return no.ToString();
         }

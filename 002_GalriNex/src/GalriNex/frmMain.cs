@@ -23,6 +23,7 @@ namespace GalriNex
         }
         public bool _isCancel = true;
         private EvmetorPayInfo _copyPay = new EvmetorPayInfo();
+        private EvmetorPayInfo _salePay;
         public static string _EvmetorMobilePayWay = "";
         public FrmMain(EvmetorPayInfo payin, PayReturnToProduct rtin)
         {
@@ -47,6 +48,7 @@ namespace GalriNex
         {
             try
             {
+                _salePay = payinfo.ShallowCopy();
                 lblVer.Text = PayMain.GetAppVer();
                 dgvMain.AutoGenerateColumns = false;
                 GParam.interface_type = payinfo.interface_type;
@@ -152,6 +154,7 @@ namespace GalriNex
                     // Passing null sender and args is accepted because btnOk_Click reads neither
                     // of them.
                     btnOk_Click(null, null);
+                    isBusy = false;
                 }
             }
             catch (Exception ex)
@@ -406,7 +409,7 @@ namespace GalriNex
             string flowno = payinfo.flow_no;
             string rd = String.Empty;
             for (int i = 1; i <= GParam.RandomNoLen; i++)
-            { rd += res.Next(9); }
+            { rd += res.Next(10); }
             var no = softdogid + payinfo.branch_no + flowno + rd;
             return no;
         }
@@ -452,6 +455,7 @@ namespace GalriNex
             catch (Exception ex)
             {
                 GLog.WLog("barcodepay:" + ex.Message);
+                MU.ShowOK_top(ex.Message);
             }
         }
         /// <summary>
@@ -498,6 +502,8 @@ namespace GalriNex
             catch (Exception ex)
             {
                 GLog.WLog("barcodereturn:" + ex.Message);
+                _isCancel = true;
+                EnvExit();
             }
         }
         #endregion
@@ -564,6 +570,11 @@ namespace GalriNex
         {
             pnlMain.Visible = true;
             pnlQueryOrder.Visible = false;
+            // Back at the pay panel the sale's own amount, check flag and trade time come back, in
+            // place of those the manual check took from the history row.
+            payinfo.total_amount = _salePay.total_amount;
+            payinfo.evmetor_is_checkorder = _salePay.evmetor_is_checkorder;
+            payinfo.OrgTradeTime = _salePay.OrgTradeTime;
             txtBarCode.Focus();
             lblMessage.Text = "";
         }
@@ -587,8 +598,8 @@ namespace GalriNex
                     lblChkRst.Text = "无任何记录！";
                     return;
                 }
-                // This marks the request as a manual check. The flag is not cleared again on this
-                // form.
+                // This marks the request as a manual check. Going back to the pay panel clears it
+                // again.
                 payinfo.evmetor_is_checkorder = "1";//设为手工核销
                 payinfo.out_trade_no = dgvMain.CurrentRow.Cells["col_out_trade_no"].Value.ToString().Trim();
                 // A time that cannot be parsed becomes the current time.
