@@ -60,6 +60,9 @@ namespace Tests
             WxPayInfo payinfo = PayInfo("A", 1250);
             Func<WxReturnToProduct> call = Start(payinfo);
             Form main = Dialog();
+            // The tests' screen is 3840 wide: half its free width passes 1000, and the dialog is centred on it.
+            int free = Screen.PrimaryScreen.WorkingArea.Width - Cashier.On(main, () => main.Width);
+            Assert.InRange(Cashier.On(main, () => main.Left) * 2 - free, -1, 1);
             Assert.Equal("12.50", Cashier.Text(main, "txtAmt"));
             Cashier.Key(main, Keys.Enter);
             Cashier.Until(() => Cashier.Text(main, "lblMessage") == "手机条码不能为空！");

@@ -304,8 +304,8 @@ namespace DalreVo
             this._isCancel = true;
             this.RT = INRT;
             StartPosition = FormStartPosition.Manual;
-            this.Left = int.Parse(((decimal)(Screen.PrimaryScreen.WorkingArea.Width - this.Width) / 2).ToString("N0"));
-            this.Top = int.Parse(((decimal)(Screen.PrimaryScreen.WorkingArea.Height - this.Height) / 2).ToString("N0"));
+            this.Left = int.Parse(((decimal)(Screen.PrimaryScreen.WorkingArea.Width - this.Width) / 2).ToString("F0"));
+            this.Top = int.Parse(((decimal)(Screen.PrimaryScreen.WorkingArea.Height - this.Height) / 2).ToString("F0"));
             this.btnGoPay.Location = this.btnGoQueryOrder.Location;
         }
         private void FrmMain_Load(object sender, EventArgs e)
@@ -391,8 +391,8 @@ namespace DalreVo
                     this.WindowState = FormWindowState.Maximized;
                     int width = this.Width;
                     int height = this.Height;
-                    int left = int.Parse(((decimal)(width - pnlMain.Width) / 2).ToString("N0"));
-                    int top = int.Parse(((decimal)(height - pnlMain.Height) / 2).ToString("N0"));
+                    int left = int.Parse(((decimal)(width - pnlMain.Width) / 2).ToString("F0"));
+                    int top = int.Parse(((decimal)(height - pnlMain.Height) / 2).ToString("F0"));
                     this.pnlMain.Location = new Point(left, top);
                 }
 
@@ -1003,7 +1003,7 @@ namespace DalreVo
             string ranStr = string.Empty;
             for (int i = 1; i <= GParam.RandomNoLen; i++)
             {
-                ranStr = ranStr + ran.Next(9).ToString();
+                ranStr = ranStr + ran.Next(10).ToString();
             }
             string out_trade_no = softdog_id + payinfo.branch_no + flow + ranStr;
             return out_trade_no;
@@ -1049,6 +1049,7 @@ namespace DalreVo
                 if (!string.IsNullOrEmpty(this.txtOutTradeNo.Text.Trim()))
                 {
                     payinfo.out_trade_no = txtOutTradeNo.Text.Trim();
+                    payinfo.transaction_id = string.Empty;
                 }
                 if (!string.IsNullOrEmpty(this.txtTradeNo.Text.Trim()))
                 {
@@ -1191,6 +1192,7 @@ namespace DalreVo
                 {
                     SIIniFile.SetLocalSysParam("Wxpay", "err_code_des", ff.err_code_des, GParam.ResultIniFullName);
                 }
+                fm.Dispose();
             }
             catch (Exception ex)
             {
