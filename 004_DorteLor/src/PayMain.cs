@@ -1161,6 +1161,7 @@ namespace DorteLor
                         {
                             rt.trade_no = RetEvmetorInfo.trade_no;
                         }
+                        rt.tradeflag = 1;
                     }
                 }
                 catch (Exception ex)
