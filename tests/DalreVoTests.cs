@@ -9,7 +9,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Part 003: its FrmMain shown or called as the cashier does, against the stand-in wxpay server on 127.0.0.1.
+    /// DalreVo: its FrmMain shown or called as the cashier does, against the stand-in wxpay server on 127.0.0.1.
     /// </summary>
     public class DalreVoTests
     {

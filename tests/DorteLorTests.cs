@@ -10,7 +10,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Part 004 through DorteLor's PayMain.Main, against the stand-in payment server on 127.0.0.1.
+    /// DorteLor through its PayMain.Main, against the stand-in payment server on 127.0.0.1.
     /// </summary>
     public class DorteLorTests
     {
@@ -71,7 +71,7 @@ namespace Tests
         }
 
         [Fact]
-        public void RefundRunsInTheDialogOfPart002()
+        public void RefundRunsInTheDialogOfGalriNex()
         {
             EvmetorPayInfo paid = Paid("40.00");
 

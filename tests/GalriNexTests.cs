@@ -14,7 +14,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Part 002 through PayMain.Main, against the stand-in payment server on 127.0.0.1.
+    /// GalriNex through PayMain.Main, against the stand-in payment server on 127.0.0.1.
     /// </summary>
     public class GalriNexTests
     {

@@ -1,5 +1,5 @@
 // Stand-in for the payment servers that the payment controls talk to, which can't be had: the
-// sisspay service (002, 004), the wxpay service (003) and the merchant-info service, on 127.0.0.1.
+// sisspay service (GalriNex, DorteLor), the wxpay service (DalreVo) and the merchant-info service, on 127.0.0.1.
 // Everything it answers is computed from the request: request_data is decrypted with the private
 // half of the key pair in stubs/, orders live in memory by out_trade_no, and a barcode pay over
 // 1000.00 waits for the buyer until --wait-seconds (40 by default) after the pay.
