@@ -175,7 +175,7 @@ namespace DalreVo
             this.pbxCancel.Size = new System.Drawing.Size(69, 69);
             this.pbxCancel.TabIndex = 23;
             this.pbxCancel.TabStop = false;
-            this.pbxCancel.Click += new System.EventHandler(this.pictureBox1_Click);
+            this.pbxCancel.Click += new System.EventHandler(this.pbxCancel_Click);
             // 
             // pnlBarcode
             // 
@@ -456,7 +456,7 @@ namespace DalreVo
                     }
                     else
                     {
-                        CheckOder();
+                        CheckOrder();
                     }
                     break;
                 case Keys.Escape:
@@ -678,7 +678,7 @@ namespace DalreVo
                      
         }
 
-        private void pictureBox1_Click(object sender, EventArgs e)
+        private void pbxCancel_Click(object sender, EventArgs e)
         {
             GLog.WLog("主窗口'取消'被按下");
             if (isBusy) return;
@@ -1029,7 +1029,7 @@ namespace DalreVo
             this.btnGoQueryOrder.Visible = true;
             this.btnGoPay.Visible = false;
         }
-        private void CheckOder()
+        private void CheckOrder()
         {
             GParam._curPayCliOperType = PayClientOperType.QueryOrder;
             this.RT.PayClientOperType = PayClientOperType.QueryOrder;
@@ -1147,50 +1147,50 @@ namespace DalreVo
                 WxPayInfo model = fm.MakeModel(payinfo);
                 FrmWaitWx fw = new FrmWaitWx(payinfo, model, MyTradeType.pay, RT);
                 string rst = fw.CreateTrans();
-                WxPayReturnInfo ff = JsonConvert.DeserializeObject<WxPayReturnInfo>(rst);
-                if (!string.IsNullOrEmpty(ff.return_code))
+                WxPayReturnInfo wpri = JsonConvert.DeserializeObject<WxPayReturnInfo>(rst);
+                if (!string.IsNullOrEmpty(wpri.return_code))
                 {
-                    SIIniFile.SetLocalSysParam("Wxpay", "return_code", ff.return_code, GParam.ResultIniFullName);
+                    SIIniFile.SetLocalSysParam("Wxpay", "return_code", wpri.return_code, GParam.ResultIniFullName);
                 }
-                if (!string.IsNullOrEmpty(ff.return_msg))
+                if (!string.IsNullOrEmpty(wpri.return_msg))
                 {
-                    SIIniFile.SetLocalSysParam("Wxpay", "return_msg", ff.return_msg, GParam.ResultIniFullName);
+                    SIIniFile.SetLocalSysParam("Wxpay", "return_msg", wpri.return_msg, GParam.ResultIniFullName);
                 }
-                if (!string.IsNullOrEmpty(ff.result_code))
+                if (!string.IsNullOrEmpty(wpri.result_code))
                 {
-                    SIIniFile.SetLocalSysParam("Wxpay", "result_code", ff.result_code, GParam.ResultIniFullName);
+                    SIIniFile.SetLocalSysParam("Wxpay", "result_code", wpri.result_code, GParam.ResultIniFullName);
                 }
-                RT.return_code = ff.return_code;
-                RT.return_msg = ff.return_msg;
-                RT.result_code = ff.result_code;
-                RT.err_code = ff.err_code;
-                RT.err_code_des = ff.err_code_des;
-                if (!string.IsNullOrEmpty(ff.return_code) && ff.return_code.Trim().ToUpper() == "SUCCESS"
-                    && !string.IsNullOrEmpty(ff.result_code) && ff.result_code.Trim().ToUpper() == "SUCCESS"
+                RT.return_code = wpri.return_code;
+                RT.return_msg = wpri.return_msg;
+                RT.result_code = wpri.result_code;
+                RT.err_code = wpri.err_code;
+                RT.err_code_des = wpri.err_code_des;
+                if (!string.IsNullOrEmpty(wpri.return_code) && wpri.return_code.Trim().ToUpper() == "SUCCESS"
+                    && !string.IsNullOrEmpty(wpri.result_code) && wpri.result_code.Trim().ToUpper() == "SUCCESS"
                     )
                 {
-                    if (!string.IsNullOrEmpty(ff.transaction_id))
+                    if (!string.IsNullOrEmpty(wpri.transaction_id))
                     {
-                        RT.transaction_id = ff.transaction_id;
+                        RT.transaction_id = wpri.transaction_id;
                     }
-                    if (!string.IsNullOrEmpty(ff.time_end))
+                    if (!string.IsNullOrEmpty(wpri.time_end))
                     {
-                        RT.time_end = ff.time_end;
+                        RT.time_end = wpri.time_end;
                     }
-                    if (!string.IsNullOrEmpty(ff.total_fee))
+                    if (!string.IsNullOrEmpty(wpri.total_fee))
                     {
-                        RT.total_fee = SIString.TryInt(ff.total_fee);
+                        RT.total_fee = SIString.TryInt(wpri.total_fee);
                     }
                     fm._isCancel = false;
                 }
 
-                if (!string.IsNullOrEmpty(ff.err_code))
+                if (!string.IsNullOrEmpty(wpri.err_code))
                 {
-                    SIIniFile.SetLocalSysParam("Wxpay", "err_code", ff.err_code, GParam.ResultIniFullName);
+                    SIIniFile.SetLocalSysParam("Wxpay", "err_code", wpri.err_code, GParam.ResultIniFullName);
                 }
-                if (!string.IsNullOrEmpty(ff.err_code_des))
+                if (!string.IsNullOrEmpty(wpri.err_code_des))
                 {
-                    SIIniFile.SetLocalSysParam("Wxpay", "err_code_des", ff.err_code_des, GParam.ResultIniFullName);
+                    SIIniFile.SetLocalSysParam("Wxpay", "err_code_des", wpri.err_code_des, GParam.ResultIniFullName);
                 }
                 fm.Dispose();
             }
@@ -1210,7 +1210,7 @@ namespace DalreVo
                 }
                 SIIniFile.SetLocalSysParam("Wxpay", "err_code_des", ex.Message, GParam.ResultIniFullName);
                 RT.err_code_des = ex.Message;
-                GLog.WLog("CreatePayOnly ex:" + MU.GED(ex));
+                GLog.WLog("CreatePayOnly ex:" + MU.GetExceptionDetail(ex));
             }
         }
 

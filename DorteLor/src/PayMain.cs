@@ -56,10 +56,10 @@ namespace DorteLor
                     {
                         try
                         {
-                            XmlDocument xd2 = new XmlDocument();
-                            xd2.Load(exeCfgFN);
-                            XmlNode xPayWayNode = xd2.SelectSingleNode("configuration/system.net/defaultProxy/proxy");
-                            if (xPayWayNode != null && xPayWayNode.Attributes["usesystemdefault"] != null && xPayWayNode.Attributes["usesystemdefault"].Value.Trim().ToLower() == "false")
+                            XmlDocument doc = new XmlDocument();
+                            doc.Load(exeCfgFN);
+                            XmlNode proxyNode = doc.SelectSingleNode("configuration/system.net/defaultProxy/proxy");
+                            if (proxyNode != null && proxyNode.Attributes["usesystemdefault"] != null && proxyNode.Attributes["usesystemdefault"].Value.Trim().ToLower() == "false")
                             {
                                 GParam.proxy_usesystemdefault = false;
                                 GLog.WLog("proxy_usesystemdefault false");
@@ -626,7 +626,7 @@ namespace DorteLor
         {
             try
             {
-                DateTime dtNow = MU.GUTCA8(DateTime.Now);
+                DateTime dtNow = MU.ToUtcPlus8(DateTime.Now);
                 string sss_now = dtNow.ToString("yyyy-MM-dd HH:mm:ss");
                 MchInfoIn mi = new MchInfoIn();
                 string strEnc = sss_now + GParam._spay_sp + payinfo.evmetor_pay_id;
@@ -844,7 +844,7 @@ namespace DorteLor
                         }
                         else
                         {
-                            rt.OrgTradeTime = MU.GUTCA8(DateTime.Now).ToString("yyyy-MM-dd HH:mm:ss");
+                            rt.OrgTradeTime = MU.ToUtcPlus8(DateTime.Now).ToString("yyyy-MM-dd HH:mm:ss");
                         }
                         rt.trade_no = RetEvmetorInfo.trade_no;
                     }
@@ -1105,7 +1105,7 @@ namespace DorteLor
                         }
                         else
                         {
-                            rt.OrgTradeTime = MU.GUTCA8(DateTime.Now).ToString("yyyy-MM-dd HH:mm:ss");
+                            rt.OrgTradeTime = MU.ToUtcPlus8(DateTime.Now).ToString("yyyy-MM-dd HH:mm:ss");
                         }
                         rt.trade_no = RetEvmetorInfo.trade_no;
                         rt.wft_pay_info = RetEvmetorInfo.wft_pay_info;
@@ -1184,7 +1184,7 @@ namespace DorteLor
         {
             try
             {
-                DateTime dtNow = MU.GUTCA8(DateTime.Now);
+                DateTime dtNow = MU.ToUtcPlus8(DateTime.Now);
                 string sss_now = dtNow.ToString("yyyy-MM-dd HH:mm:ss");
                 string strEnc = sss_now + GParam._spay_sp + payinfo.evmetor_pay_id;
                 StringBuilder strbuilder = new StringBuilder(2000);

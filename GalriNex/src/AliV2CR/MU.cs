@@ -97,7 +97,7 @@ namespace AliV2CR
             DialogResult dr = MessageBox.Show(msg, "确定", MessageBoxButtons.OK, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1, MessageBoxOptions.ServiceNotification);
             return dr;
         }
-        public static string GED(Exception ex)
+        public static string GetExceptionDetail(Exception ex)
         {
             string sRET = string.Empty;
             if (ex == null)
@@ -149,7 +149,7 @@ namespace AliV2CR
 
             System.Threading.Thread.Sleep(500);
         }
-        public static DateTime GUTCA8(DateTime dtin)
+        public static DateTime ToUtcPlus8(DateTime dtin)
         {
             DateTime ret;
             DateTime dtu;

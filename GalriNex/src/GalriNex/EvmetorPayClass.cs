@@ -367,7 +367,7 @@ namespace GalriNex
     public class PayReturnToProduct
     {
         /// <summary>
-        /// 0SERVER_D2ROR无结果 1 SUCCESS（扫生成二维图片之类成功也是1）          2 FAIL
+        /// 0 ERROR 无结果 1 SUCCESS（扫生成二维图片之类成功也是1）          2 FAIL
         /// </summary>
         public int tradeflag { get; set; }
 
@@ -526,7 +526,7 @@ namespace GalriNex
             {
                 return retValue;
             }
-            if (payinfo.interface_type == (int)InterfaceType.TTC_DATA)
+            if (payinfo.interface_type == (int)InterfaceType.MCH_NAME)
             {
                 return GetMchName(payinfo, retValue);
 
@@ -655,7 +655,7 @@ namespace GalriNex
             }
 
 
-            if (payinfo.interface_type == (int)InterfaceType.TTC_DATA)//非支付类时
+            if (payinfo.interface_type == (int)InterfaceType.MCH_NAME)//非支付类时
             {
                 return true;
             }
@@ -816,7 +816,7 @@ namespace GalriNex
             try
             {
 
-                string sysTimeGMT8 = MU.GUTCA8(System.DateTime.Now).ToString("yyyy-MM-dd HH:mm:ss");//约定使用GMT+8时间
+                string sysTimeGMT8 = MU.ToUtcPlus8(System.DateTime.Now).ToString("yyyy-MM-dd HH:mm:ss");//约定使用GMT+8时间
 
                 MchInfoIn reqParam = new MchInfoIn();
 
@@ -877,12 +877,12 @@ namespace GalriNex
                 string strJsoPayinfo = Newtonsoft.Json.JsonConvert.SerializeObject(securty_payinfo);
                 string url = payinfo.server_ip;
                 string reqUrl = "http://" + url + ":" + GParam._evmetorPayPort + "/sisspay/tradeprecreate";
-                string strAliRet = MU.HttpReq(reqUrl, strJsoPayinfo, 30);
-                GLog.WLog("创建二维码结束：" + strAliRet);
+                string retJson = MU.HttpReq(reqUrl, strJsoPayinfo, 30);
+                GLog.WLog("创建二维码结束：" + retJson);
                 EvmetorWxpayWCF.EvmetorPayRetInfo evmetorPayRetInfo = null;
                 try
                 {
-                    evmetorPayRetInfo = Newtonsoft.Json.JsonConvert.DeserializeObject<EvmetorWxpayWCF.EvmetorPayRetInfo>(strAliRet);
+                    evmetorPayRetInfo = Newtonsoft.Json.JsonConvert.DeserializeObject<EvmetorWxpayWCF.EvmetorPayRetInfo>(retJson);
                     if (evmetorPayRetInfo != null)
                     {
                         if (evmetorPayRetInfo.code.ToUpper() == EvmetorPayReturnCode.SUCCESS.ToString())
@@ -931,12 +931,12 @@ namespace GalriNex
                 string strJsoPayinfo = Newtonsoft.Json.JsonConvert.SerializeObject(securty_payinfo);
                 string url = payinfo.server_ip;
                 string reqUrl = "http://" + url + ":" + GParam._evmetorPayPort + "/sisspay/tradequery";
-                string strAliRet = MU.HttpReq(reqUrl, strJsoPayinfo, 30);
-                GLog.WLog("创建二维码结束：" + strAliRet);
+                string retJson = MU.HttpReq(reqUrl, strJsoPayinfo, 30);
+                GLog.WLog("创建二维码结束：" + retJson);
                 EvmetorWxpayWCF.EvmetorPayRetInfo evmetorPayRetInfo = null;
                 try
                 {
-                    evmetorPayRetInfo = Newtonsoft.Json.JsonConvert.DeserializeObject<EvmetorWxpayWCF.EvmetorPayRetInfo>(strAliRet);
+                    evmetorPayRetInfo = Newtonsoft.Json.JsonConvert.DeserializeObject<EvmetorWxpayWCF.EvmetorPayRetInfo>(retJson);
                     if (evmetorPayRetInfo != null)
                     {
                         if (evmetorPayRetInfo.code.ToUpper() == EvmetorPayReturnCode.SUCCESS.ToString())//为success时表示处理过程正常

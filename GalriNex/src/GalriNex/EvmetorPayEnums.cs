@@ -49,7 +49,7 @@ namespace GalriNex
         REFUND = 1,
         CREATE_QR = 2,
         QUERY_ORDER = 3,
-        TTC_DATA = 8
+        MCH_NAME = 8
     }
 
     public enum ResultFlag

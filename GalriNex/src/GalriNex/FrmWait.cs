@@ -93,7 +93,7 @@ namespace GalriNex
             }
             catch (Exception ex)
             {
-                GLog.WLog(GetType().Name + "：" + MU.GED(ex));
+                GLog.WLog(GetType().Name + "：" + MU.GetExceptionDetail(ex));
                 LabelReturnMsg = ex.Message;
             }
             OnUi(delegate { DialogResult = DialogResult.OK; });

@@ -255,7 +255,7 @@ namespace GalriNex
                     }
                     else
                     {
-                        CheckOder();                        
+                        CheckOrder();                        
                         // This works around Return firing twice. The grid moves the selection down
                         // one row on Return, and sending Up moves it back to the row that was just
                         // checked. On the last row nothing moves, so no key is sent.
@@ -580,13 +580,13 @@ namespace GalriNex
         }
         private void btnCheckOrder_Click(object sender, EventArgs e)
         {
-            CheckOder();
+            CheckOrder();
         }
         /// <summary>
         /// Manual check sends a query for the selected history row. The operation type is set
         /// first, so EnvExit reports QueryOrder to the till.
         /// </summary>
-        private void CheckOder()
+        private void CheckOrder()
         {
             GParam._curPayCliOperType = PayClientOperType.QueryOrder;//本次是手工核销操作
             lblChkRst.Visible = false;
