@@ -72,7 +72,7 @@ namespace DorteLor
                     }
                 }
                 //
-                if (payinfo.interface_type == 8)
+                if (payinfo.interface_type == (int)InterfaceType.MCH_NAME)
                 {
                     return GetMchName(payinfo, rt);
                 }
@@ -172,11 +172,11 @@ namespace DorteLor
                         GParam.httpTimeOut = 63;
                     }
 
-                    if (payinfo.interface_type == 2)
+                    if (payinfo.interface_type == (int)InterfaceType.CREATE_QR)
                     {
                         return Precreate(payinfo, rt);
                     }
-                    else if (payinfo.interface_type == 3)
+                    else if (payinfo.interface_type == (int)InterfaceType.QUERY_ORDER)
                     {
                         return OrderQuery(payinfo, rt);
                     }
@@ -302,7 +302,7 @@ namespace DorteLor
                 }
             }
 
-            if (payinfo.interface_type == 0)
+            if (payinfo.interface_type == (int)InterfaceType.PAY_BAR_CODE)
             {
                 string appPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().ManifestModule.FullyQualifiedName);
                 string dllFullName = Path.Combine(appPath, "LibBarcodePay.dll");
@@ -331,7 +331,7 @@ namespace DorteLor
                 }
             }
 
-            if (payinfo.interface_type == 8)
+            if (payinfo.interface_type == (int)InterfaceType.MCH_NAME)
             {
                 return true;
             }
@@ -418,7 +418,7 @@ namespace DorteLor
                 }
                 return false;
             }
-            if (payinfo.interface_type == 0 || payinfo.interface_type == 1 || payinfo.interface_type == 11 || payinfo.interface_type == 2 || payinfo.interface_type == 3)
+            if (payinfo.interface_type == (int)InterfaceType.PAY_BAR_CODE || payinfo.interface_type == (int)InterfaceType.REFUND || payinfo.interface_type == 11 || payinfo.interface_type == (int)InterfaceType.CREATE_QR || payinfo.interface_type == (int)InterfaceType.QUERY_ORDER)
             {
                 if (payinfo.total_amount.TryDec() <= 0)
                 {
@@ -433,7 +433,7 @@ namespace DorteLor
                     return false;
                 }
             }
-            if (payinfo.interface_type == 1 || payinfo.interface_type == 11 || payinfo.interface_type == 3)
+            if (payinfo.interface_type == (int)InterfaceType.REFUND || payinfo.interface_type == 11 || payinfo.interface_type == (int)InterfaceType.QUERY_ORDER)
             {
                 if (string.IsNullOrEmpty(payinfo.OrgTradeTime) || string.IsNullOrEmpty(payinfo.pay_way))
                 {
@@ -508,7 +508,7 @@ namespace DorteLor
                 }
                 return false;
             }
-            if (payinfo.interface_type == 2 || payinfo.interface_type == 3)
+            if (payinfo.interface_type == (int)InterfaceType.CREATE_QR || payinfo.interface_type == (int)InterfaceType.QUERY_ORDER)
             {
                 if (string.IsNullOrEmpty(payinfo.pay_way))
                 {
@@ -535,7 +535,7 @@ namespace DorteLor
                     return false;
                 }
             }
-            if (payinfo.interface_type == 3)
+            if (payinfo.interface_type == (int)InterfaceType.QUERY_ORDER)
             {
                 if (string.IsNullOrEmpty(payinfo.out_trade_no) && string.IsNullOrEmpty(payinfo.trade_no))
                 {
@@ -606,7 +606,7 @@ namespace DorteLor
         {
             if (payinfo == null)
             {
-                return 0;
+                return (int)ResultFlag.FAIL;
             }
             if (payinfo.goods_detail == null)
             {
@@ -619,7 +619,7 @@ namespace DorteLor
                                             quantity = quantity.Trim(),
                                             price = price.Trim(),
                                         });
-            return 1;
+            return (int)ResultFlag.SUCCESS;
         }
 
         public PayReturnToProduct GetMchName(EvmetorPayInfo payinfo, PayReturnToProduct rt)
@@ -646,17 +646,17 @@ namespace DorteLor
                 {
                     rt.merchant_name = mo.merchant_name;
                     rt.evmetor_pay_channel = mo.evmetor_pay_channel;
-                    rt.tradeflag = 1;
+                    rt.tradeflag = (int)PayResultFlag.SUCCESS;
                 }
                 else
                 {
-                    rt.tradeflag = 2;
+                    rt.tradeflag = (int)PayResultFlag.FAIL;
                 }
             }
             catch (Exception ex)
             {
                 GLog.WLog("GetMchName结束：" + ex.Message);
-                rt.tradeflag = 0;
+                rt.tradeflag = (int)PayResultFlag.ERROR;
             }
             return rt;
         }
@@ -699,20 +699,20 @@ namespace DorteLor
                         EvmetorPayUtil.GenQrCodeFromUrl(RetEvmetorInfo.qr_code, payinfo.out_trade_no, out path);
                         rt.qr_code_img_full_name = path;
 
-                        rt.tradeflag = 1;
+                        rt.tradeflag = (int)PayResultFlag.SUCCESS;
                         FrmWaitEvmetor.WriteLastOrderTxt(payinfo);
                     }
                 }
                 catch (Exception ex)
                 {
                     GLog.WLog("Precreate转换结果时出错:" + ex.Message);
-                    rt.tradeflag = 0;
+                    rt.tradeflag = (int)PayResultFlag.ERROR;
                 }
             }
             catch (Exception ex)
             {
                 GLog.WLog("创建二维码时出错：" + ex.Message);
-                rt.tradeflag = 0;
+                rt.tradeflag = (int)PayResultFlag.ERROR;
             }
             return rt;
         }
@@ -783,7 +783,7 @@ namespace DorteLor
                                 {
                                     EvmetorPayUtil.WriteBackTradeNo(RetEvmetorInfo.out_trade_no, RetEvmetorInfo.trade_no);
                                 }
-                                rt.tradeflag = 1;
+                                rt.tradeflag = (int)PayResultFlag.SUCCESS;
                             }
                         }
                     }
@@ -791,13 +791,13 @@ namespace DorteLor
                 catch (Exception ex)
                 {
                     GLog.WLog("OrderQuery转换结果时出错:" + ex.Message);
-                    rt.tradeflag = 0;
+                    rt.tradeflag = (int)PayResultFlag.ERROR;
                 }
             }
             catch (Exception ex)
             {
                 GLog.WLog("OrderQuery时出错：" + ex.Message);
-                rt.tradeflag = 0;
+                rt.tradeflag = (int)PayResultFlag.ERROR;
             }
             return rt;
         }
@@ -887,19 +887,19 @@ namespace DorteLor
                     }
                     if (RetEvmetorInfo != null && RetEvmetorInfo.code.ToUpper() == EvmetorPayReturnCode.SUCCESS.ToString())
                     {
-                        rt.tradeflag = 1;
+                        rt.tradeflag = (int)PayResultFlag.SUCCESS;
                     }
                 }
                 catch (Exception ex)
                 {
                     GLog.WLog("OrderCancel转换结果时出错:" + ex.Message);
-                    rt.tradeflag = 0;
+                    rt.tradeflag = (int)PayResultFlag.ERROR;
                 }
             }
             catch (Exception ex)
             {
                 GLog.WLog("OrderCancel时出错：" + ex.Message);
-                rt.tradeflag = 0;
+                rt.tradeflag = (int)PayResultFlag.ERROR;
             }
             return rt;
         }
@@ -926,19 +926,19 @@ namespace DorteLor
                     }
                     if (RetEvmetorInfo != null && RetEvmetorInfo.code.ToUpper() == EvmetorPayReturnCode.SUCCESS.ToString())
                     {
-                        rt.tradeflag = 1;
+                        rt.tradeflag = (int)PayResultFlag.SUCCESS;
                     }
                 }
                 catch (Exception ex)
                 {
                     GLog.WLog("关闭订单 转换结果时出错:" + ex.Message);
-                    rt.tradeflag = 0;
+                    rt.tradeflag = (int)PayResultFlag.ERROR;
                 }
             }
             catch (Exception ex)
             {
                 GLog.WLog("关闭订单 时出错：" + ex.Message);
-                rt.tradeflag = 0;
+                rt.tradeflag = (int)PayResultFlag.ERROR;
             }
             return rt;
         }
@@ -984,21 +984,21 @@ namespace DorteLor
                             rt.qr_code_img_full_name = path;
                             FrmWaitEvmetor.WriteLastOrderTxt(payinfo);
                         }
-                        rt.tradeflag = 1;
+                        rt.tradeflag = (int)PayResultFlag.SUCCESS;
                     }
                 }
                 catch (Exception ex)
                 {
                     rt.msg = "多合一二维码 转换结果时出错:" + ex.Message;
                     GLog.WLog("多合一二维码 转换结果时出错:" + ex.Message);
-                    rt.tradeflag = 0;
+                    rt.tradeflag = (int)PayResultFlag.ERROR;
                 }
             }
             catch (Exception ex)
             {
                 rt.msg = "多合一二维码 时出错：" + ex.Message;
                 GLog.WLog("多合一二维码 时出错：" + ex.Message);
-                rt.tradeflag = 0;
+                rt.tradeflag = (int)PayResultFlag.ERROR;
             }
             return rt;
         }
@@ -1041,21 +1041,21 @@ namespace DorteLor
                         {
                             rt.trade_no = RetEvmetorInfo.trade_no;
                         }
-                        rt.tradeflag = 1;
+                        rt.tradeflag = (int)PayResultFlag.SUCCESS;
                     }
                 }
                 catch (Exception ex)
                 {
                     rt.msg = "退款 转换结果时出错:" + ex.Message;
                     GLog.WLog(rt.msg);
-                    rt.tradeflag = 0;
+                    rt.tradeflag = (int)PayResultFlag.ERROR;
                 }
             }
             catch (Exception ex)
             {
                 rt.msg = "退款 时出错：" + ex.Message;
                 GLog.WLog(rt.msg);
-                rt.tradeflag = 0;
+                rt.tradeflag = (int)PayResultFlag.ERROR;
             }
             return rt;
         }
@@ -1161,21 +1161,21 @@ namespace DorteLor
                         {
                             rt.trade_no = RetEvmetorInfo.trade_no;
                         }
-                        rt.tradeflag = 1;
+                        rt.tradeflag = (int)PayResultFlag.SUCCESS;
                     }
                 }
                 catch (Exception ex)
                 {
                     rt.msg = "退款 转换结果时出错:" + ex.Message;
                     GLog.WLog(rt.msg);
-                    rt.tradeflag = 0;
+                    rt.tradeflag = (int)PayResultFlag.ERROR;
                 }
             }
             catch (Exception ex)
             {
                 rt.msg = "退款 时出错：" + ex.Message;
                 GLog.WLog(rt.msg);
-                rt.tradeflag = 0;
+                rt.tradeflag = (int)PayResultFlag.ERROR;
             }
             return rt;
         }
@@ -1213,14 +1213,14 @@ namespace DorteLor
                 {
                     rt.msg = "WxAddDevConfig 转换结果时出错:" + ex.Message;
                     GLog.WLog(rt.msg);
-                    rt.tradeflag = 0;
+                    rt.tradeflag = (int)PayResultFlag.ERROR;
                 }
             }
             catch (Exception ex)
             {
                 rt.msg = "WxAddDevConfig 时出错：" + ex.Message;
                 GLog.WLog(rt.msg);
-                rt.tradeflag = 0;
+                rt.tradeflag = (int)PayResultFlag.ERROR;
             }
             return rt;
         }

@@ -58,7 +58,7 @@ namespace GalriNex
                 }
                 // Type 0 is a sale and may resume a saved query. Type 1 is a refund, which starts
                 // at once with no barcode.
-                if (GParam.interface_type == 0)
+                if (GParam.interface_type == (int)InterfaceType.PAY_BAR_CODE)
                 {
                     if (System.IO.File.Exists(GParam.EvmetorPayLastQueryOrderIniFname))
                     {
@@ -144,7 +144,7 @@ namespace GalriNex
                     }
                     txtAmt.Text = payinfo.total_amount;
                 }
-                else if (GParam.interface_type == 1)
+                else if (GParam.interface_type == (int)InterfaceType.REFUND)
                 {
                     txtBarCode.Enabled = false;
                     // Refund amounts are shown as negative, because btnOk_Click rejects a refund
@@ -321,7 +321,7 @@ namespace GalriNex
             GParam._curPayCliOperType = PayClientOperType.Common;//本次是普通的支付退货操作
             GParam.isLastOrderQuery = false;
             bool isPay=true;
-            if (GParam.interface_type == 1)
+            if (GParam.interface_type == (int)InterfaceType.REFUND)
             { isPay=false; }
             string barcode = txtBarCode.Text.Trim();
             if (isPay && string.IsNullOrEmpty(barcode))
