@@ -389,10 +389,8 @@ namespace DalreVo
                 if (!string.IsNullOrEmpty(GParam.WindowMax) && GParam.WindowMax == "1")
                 {
                     this.WindowState = FormWindowState.Maximized;
-                    int width = this.Width;
-                    int height = this.Height;
-                    int left = int.Parse(((decimal)(width - pnlMain.Width) / 2).ToString("F0"));
-                    int top = int.Parse(((decimal)(height - pnlMain.Height) / 2).ToString("F0"));
+                    int left = int.Parse(((decimal)(this.Width - pnlMain.Width) / 2).ToString("F0"));
+                    int top = int.Parse(((decimal)(this.Height - pnlMain.Height) / 2).ToString("F0"));
                     this.pnlMain.Location = new Point(left, top);
                 }
 
@@ -768,8 +766,7 @@ namespace DalreVo
         {
             try
             {
-                string out_trade_no = MakeOutTradeNo(payinfo);
-                payinfo.out_trade_no = out_trade_no;
+                payinfo.out_trade_no = MakeOutTradeNo(payinfo);
                 if (string.IsNullOrEmpty(payinfo.notify_url))
                 {
                     payinfo.notify_url = "baidu.com";
@@ -782,9 +779,8 @@ namespace DalreVo
                 wc.Encoding = System.Text.Encoding.UTF8;
                 string fromObject = JsonConvert.SerializeObject(copyPay);
 
-                string serverIP = payinfo.wxpay_serverip;
                 GLog.WLog("创建扫码支付");
-                rst = wc.UploadString("http://" + serverIP + ":18916/wxpay/unifiedorder", "POST", fromObject);
+                rst = wc.UploadString("http://" + payinfo.wxpay_serverip + ":18916/wxpay/unifiedorder", "POST", fromObject);
 
                 GLog.WLog("创建扫码支付END:" + rst);
 
@@ -873,9 +869,7 @@ namespace DalreVo
 
         public WxPayInfo MakeModel(WxPayInfo payinfo)
         {
-            string nonceStr = RandomDigits(32);
-
-            payinfo.nonce_str = nonceStr;
+            payinfo.nonce_str = RandomDigits(32);
             WxPayInfo copyPay = payinfo.ShallowCopy();
             StringBuilder outMsg = new StringBuilder(2048);
 
@@ -953,12 +947,10 @@ namespace DalreVo
             wc.Encoding = System.Text.Encoding.UTF8;
             string fromObject = JsonConvert.SerializeObject(copyPay);
 
-            string serverIP = payinfo.wxpay_serverip;
             GLog.WLog("撤销交易开始");
-            string rst = wc.UploadString("http://" + serverIP + ":18916/wxpay/reverse", "POST", fromObject);
+            string rst = wc.UploadString("http://" + payinfo.wxpay_serverip + ":18916/wxpay/reverse", "POST", fromObject);
             GLog.WLog("撤销交易结束：" + rst);
-            WxPayReturnInfo wpri = JsonConvert.DeserializeObject<WxPayReturnInfo>(rst);
-            return wpri;
+            return JsonConvert.DeserializeObject<WxPayReturnInfo>(rst);
         }
 
         private void CreateQuery()
@@ -999,14 +991,12 @@ namespace DalreVo
             {
                 softdog_id = softdog_id.Substring(0, 8);
             }
-            string flow = payinfo.flow_no;
             string ranStr = string.Empty;
             for (int i = 1; i <= GParam.RandomNoLen; i++)
             {
                 ranStr = ranStr + ran.Next(10).ToString();
             }
-            string out_trade_no = softdog_id + payinfo.branch_no + flow + ranStr;
-            return out_trade_no;
+            return softdog_id + payinfo.branch_no + payinfo.flow_no + ranStr;
 
         }
 
@@ -1222,9 +1212,8 @@ namespace DalreVo
             wc.Encoding = System.Text.Encoding.UTF8;
             string fromObject = JsonConvert.SerializeObject(copyPay);
 
-            string serverIP = payinfo.wxpay_serverip;
             GLog.WLog("关闭交易开始");
-            string rst = wc.UploadString("http://" + serverIP + ":18916/wxpay/closeorder", "POST", fromObject);
+            string rst = wc.UploadString("http://" + payinfo.wxpay_serverip + ":18916/wxpay/closeorder", "POST", fromObject);
             GLog.WLog("关闭交易结束：" + rst);
             WxPayReturnInfo wpri = JsonConvert.DeserializeObject<WxPayReturnInfo>(rst);
             if (wpri != null)
@@ -1259,9 +1248,8 @@ namespace DalreVo
             wc.Encoding = System.Text.Encoding.UTF8;
             string fromObject = JsonConvert.SerializeObject(copyPay);
 
-            string serverIP = payinfo.wxpay_serverip;
             GLog.WLog("RefundNoUI开始");
-            string rst = wc.UploadString("http://" + serverIP + ":18916/wxpay/refund", "POST", fromObject);
+            string rst = wc.UploadString("http://" + payinfo.wxpay_serverip + ":18916/wxpay/refund", "POST", fromObject);
             GLog.WLog("RefundNoUI结束：" + rst);
             WxPayReturnInfo wpri = JsonConvert.DeserializeObject<WxPayReturnInfo>(rst);
             if (wpri != null)

@@ -626,10 +626,9 @@ namespace DorteLor
         {
             try
             {
-                DateTime dtNow = MU.ToUtcPlus8(DateTime.Now);
-                string sss_now = dtNow.ToString("yyyy-MM-dd HH:mm:ss");
+                string sysTimeGMT8 = MU.ToUtcPlus8(DateTime.Now).ToString("yyyy-MM-dd HH:mm:ss");
                 MchInfoIn mi = new MchInfoIn();
-                string strEnc = sss_now + GParam._spay_sp + payinfo.evmetor_pay_id;
+                string strEnc = sysTimeGMT8 + GParam._spay_sp + payinfo.evmetor_pay_id;
                 StringBuilder strbuilder = new StringBuilder(2000);
                 RsaHelper.GetVer(strbuilder, 2000);
                 mi.version = strbuilder.ToString();
@@ -671,8 +670,7 @@ namespace DorteLor
 
                 GLog.WLog("创建二维码开始");
                 string jsonstr = Newtonsoft.Json.JsonConvert.SerializeObject(InPayToEvmetor);
-                string ip = payinfo.server_ip;
-                string url = "http://" + ip + ":" + GParam._evmetorPayPort + "/sisspay/tradeprecreate";
+                string url = "http://" + payinfo.server_ip + ":" + GParam._evmetorPayPort + "/sisspay/tradeprecreate";
                 string retSs = MU.HttpReq(url, jsonstr);
                 GLog.WLog("创建二维码结束：" + retSs);
                 EvmetorWxpayWCF.EvmetorPayRetInfo RetEvmetorInfo = null;
@@ -730,8 +728,7 @@ namespace DorteLor
 
                 GLog.WLog("查询开始");
                 string jsonstr = Newtonsoft.Json.JsonConvert.SerializeObject(InPayToEvmetor);
-                string ip = payinfo.server_ip;
-                string url = "http://" + ip + ":" + GParam._evmetorPayPort + "/sisspay/tradequery";
+                string url = "http://" + payinfo.server_ip + ":" + GParam._evmetorPayPort + "/sisspay/tradequery";
                 string retSs = MU.HttpReq(url, jsonstr);
                 GLog.WLog("查询结束：" + retSs);
                 EvmetorWxpayWCF.EvmetorPayRetInfo RetEvmetorInfo = null;
@@ -816,8 +813,7 @@ namespace DorteLor
 
                 GLog.WLog("创建条码支付开始");
                 string jsonstr = Newtonsoft.Json.JsonConvert.SerializeObject(InPayToEvmetor);
-                string ip = payinfo.server_ip;
-                string url = "http://" + ip + ":" + GParam._evmetorPayPort + "/sisspay/tradepay";
+                string url = "http://" + payinfo.server_ip + ":" + GParam._evmetorPayPort + "/sisspay/tradepay";
                 string retSs = MU.HttpReq(url, jsonstr, GParam.httpTimeOut);
                 GLog.WLog("创建条码支付结束：" + retSs);
                 EvmetorWxpayWCF.EvmetorPayRetInfo RetEvmetorInfo = null;
@@ -872,8 +868,7 @@ namespace DorteLor
                 EvmetorPayInfo InPayToEvmetor = EvmetorPayUtil.MakeModel(payinfo);
                 GLog.WLog("撤销订单 s");
                 string jsonstr = Newtonsoft.Json.JsonConvert.SerializeObject(InPayToEvmetor);
-                string ip = payinfo.server_ip;
-                string url = "http://" + ip + ":" + GParam._evmetorPayPort + "/sisspay/tradecancel";
+                string url = "http://" + payinfo.server_ip + ":" + GParam._evmetorPayPort + "/sisspay/tradecancel";
                 string retSs = MU.HttpReq(url, jsonstr);
                 GLog.WLog("撤销订单 e：" + retSs);
                 EvmetorWxpayWCF.EvmetorPayRetInfo RetEvmetorInfo = null;
@@ -911,8 +906,7 @@ namespace DorteLor
                 EvmetorPayInfo InPayToEvmetor = EvmetorPayUtil.MakeModel(payinfo);
                 GLog.WLog("关闭订单 s");
                 string jsonstr = Newtonsoft.Json.JsonConvert.SerializeObject(InPayToEvmetor);
-                string ip = payinfo.server_ip;
-                string url = "http://" + ip + ":" + GParam._evmetorPayPort + "/sisspay/tradeclose";
+                string url = "http://" + payinfo.server_ip + ":" + GParam._evmetorPayPort + "/sisspay/tradeclose";
                 string retSs = MU.HttpReq(url, jsonstr);
                 GLog.WLog("关闭订单 e：" + retSs);
                 EvmetorWxpayWCF.EvmetorPayRetInfo RetEvmetorInfo = null;
@@ -960,8 +954,7 @@ namespace DorteLor
                 EvmetorPayInfo InPayToEvmetor = EvmetorPayUtil.MakeModel(payinfo);
                 GLog.WLog("多合一二维码 s");
                 string jsonstr = Newtonsoft.Json.JsonConvert.SerializeObject(InPayToEvmetor);
-                string ip = payinfo.server_ip;
-                string url = "http://" + ip + ":" + GParam._evmetorPayPort + "/sisspay/tradeqr";
+                string url = "http://" + payinfo.server_ip + ":" + GParam._evmetorPayPort + "/sisspay/tradeqr";
                 string retSs = MU.HttpReq(url, jsonstr);
                 GLog.WLog("多合一二维码 e：" + retSs);
                 EvmetorWxpayWCF.EvmetorPayRetInfo RetEvmetorInfo = null;
@@ -1014,8 +1007,7 @@ namespace DorteLor
                 EvmetorPayInfo InPayToEvmetor = EvmetorPayUtil.MakeModel(payinfo);
                 GLog.WLog("退款 s");
                 string jsonstr = Newtonsoft.Json.JsonConvert.SerializeObject(InPayToEvmetor);
-                string ip = payinfo.server_ip;
-                string url = "http://" + ip + ":" + GParam._evmetorPayPort + "/sisspay/traderefund";
+                string url = "http://" + payinfo.server_ip + ":" + GParam._evmetorPayPort + "/sisspay/traderefund";
                 string retSs = MU.HttpReq(url, jsonstr);
                 GLog.WLog("退款 e：" + retSs);
                 EvmetorWxpayWCF.EvmetorPayRetInfo RetEvmetorInfo = null;
@@ -1077,8 +1069,7 @@ namespace DorteLor
 
                 GLog.WLog("创建微信公众号支付开始");
                 string jsonstr = Newtonsoft.Json.JsonConvert.SerializeObject(InPayToEvmetor, jsetting);
-                string ip = payinfo.server_ip;
-                string url = "http://" + ip + ":" + GParam._evmetorPayPort + "/sisspay/TradeWxGzh";
+                string url = "http://" + payinfo.server_ip + ":" + GParam._evmetorPayPort + "/sisspay/TradeWxGzh";
                 string retSs = MU.HttpReq(url, jsonstr, GParam.httpTimeOut);
                 GLog.WLog("创建微信公众号支付结束：" + retSs);
                 EvmetorWxpayWCF.EvmetorPayRetInfo RetEvmetorInfo = null;
@@ -1134,8 +1125,7 @@ namespace DorteLor
                 EvmetorPayInfo InPayToEvmetor = EvmetorPayUtil.MakeModel(payinfo);
                 GLog.WLog("退款查询 s");
                 string jsonstr = Newtonsoft.Json.JsonConvert.SerializeObject(InPayToEvmetor);
-                string ip = payinfo.server_ip;
-                string url = "http://" + ip + ":" + GParam._evmetorPayPort + "/sisspay/traderefundQuery";
+                string url = "http://" + payinfo.server_ip + ":" + GParam._evmetorPayPort + "/sisspay/traderefundQuery";
                 string retSs = MU.HttpReq(url, jsonstr);
                 GLog.WLog("退款查询 e：" + retSs);
                 EvmetorWxpayWCF.EvmetorPayRetInfo RetEvmetorInfo = null;
@@ -1184,9 +1174,8 @@ namespace DorteLor
         {
             try
             {
-                DateTime dtNow = MU.ToUtcPlus8(DateTime.Now);
-                string sss_now = dtNow.ToString("yyyy-MM-dd HH:mm:ss");
-                string strEnc = sss_now + GParam._spay_sp + payinfo.evmetor_pay_id;
+                string sysTimeGMT8 = MU.ToUtcPlus8(DateTime.Now).ToString("yyyy-MM-dd HH:mm:ss");
+                string strEnc = sysTimeGMT8 + GParam._spay_sp + payinfo.evmetor_pay_id;
                 StringBuilder strbuilder = new StringBuilder(2000);
                 RsaHelper.GetVer(strbuilder, 2000);
                 payinfo.version = strbuilder.ToString();
@@ -1195,8 +1184,7 @@ namespace DorteLor
 
                 GLog.WLog("WxAddDevConfig s");
                 string jsonstr = Newtonsoft.Json.JsonConvert.SerializeObject(payinfo);
-                string ip = payinfo.server_ip;
-                string url = "http://" + ip + ":" + GParam._evmetorPayPort + "/sisspay/WxAddDevConfig";
+                string url = "http://" + payinfo.server_ip + ":" + GParam._evmetorPayPort + "/sisspay/WxAddDevConfig";
                 string retSs = MU.HttpReq(url, jsonstr);
                 GLog.WLog("WxAddDevConfig e：" + retSs);
                 EvmetorWxpayWCF.EvmetorPayRetInfo RetEvmetorInfo = null;

@@ -19,7 +19,7 @@ namespace ThoughtWorks.QRCode.Codec
         /// <summary>Draws the QR code of content, QRCodeScale pixels a module, black on white.</summary>
         public Bitmap Encode(string content)
         {
-            QRCodeGenerator.ECCLevel level = (QRCodeGenerator.ECCLevel)(int)QRCodeErrorCorrect;
+            QRCodeGenerator.ECCLevel level = (QRCodeGenerator.ECCLevel)QRCodeErrorCorrect;
             using (QRCodeGenerator generator = new QRCodeGenerator())
             using (QRCodeData data = generator.CreateQrCode(content, level, QRCodeEncodeMode == ENCODE_MODE.BYTE, false, QRCodeGenerator.EciMode.Default, QRCodeVersion))
             {

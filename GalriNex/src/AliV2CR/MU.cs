@@ -17,15 +17,12 @@ namespace AliV2CR
         /// </summary>
         public static string HttpReq(string url, string postStr, int timeOut)
         {
-            string sERet;
-            string sENCType;
             byte[] bdata, byRead;
             HttpWebRequest hwr;
             HttpWebResponse response;
             Stream outstream, respStream;
 
             bdata = System.Text.Encoding.UTF8.GetBytes(postStr);
-            sENCType = "application/json;charset=utf-8";
 
             hwr = WebRequest.Create(url) as HttpWebRequest;
 
@@ -33,7 +30,7 @@ namespace AliV2CR
             hwr.ReadWriteTimeout = timeOut * 1000;
             hwr.Method = "POST";
             hwr.KeepAlive = false;
-            hwr.ContentType = sENCType;
+            hwr.ContentType = "application/json;charset=utf-8";
 
             if (!GParam.proxy_usesystemdefault)
             {
@@ -53,8 +50,6 @@ namespace AliV2CR
             using (respStream = response.GetResponseStream())
             {
                 //响应流
-                #region[改进]
-
                 int bufferLength = 1024;
                 int hadRead = 0;
 
@@ -69,33 +64,25 @@ namespace AliV2CR
                     } while (hadRead > 0);
                     byRead = ms.ToArray();
                 }
-
-                #endregion
             }
-            sERet = System.Text.Encoding.UTF8.GetString(byRead);
-
-            return sERet;
+            return System.Text.Encoding.UTF8.GetString(byRead);
         }
 
         public static DialogResult ShowYNtop(string msg)
         {
-            DialogResult dr = MessageBox.Show(msg, "确定", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1, MessageBoxOptions.ServiceNotification);
-            return dr;
+            return MessageBox.Show(msg, "确定", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1, MessageBoxOptions.ServiceNotification);
         }
         public static DialogResult ShowOKCancel_top(string msg)
         {
-            DialogResult dr = MessageBox.Show(msg, "确定", MessageBoxButtons.OKCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1, MessageBoxOptions.ServiceNotification);
-            return dr;
+            return MessageBox.Show(msg, "确定", MessageBoxButtons.OKCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1, MessageBoxOptions.ServiceNotification);
         }
         public static DialogResult ShowYesNoCancel_top(string msg)
         {
-            DialogResult dr = MessageBox.Show(msg, "确定", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1, MessageBoxOptions.ServiceNotification);
-            return dr;
+            return MessageBox.Show(msg, "确定", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1, MessageBoxOptions.ServiceNotification);
         }
         public static DialogResult ShowOK_top(string msg)
         {
-            DialogResult dr = MessageBox.Show(msg, "确定", MessageBoxButtons.OK, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1, MessageBoxOptions.ServiceNotification);
-            return dr;
+            return MessageBox.Show(msg, "确定", MessageBoxButtons.OK, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1, MessageBoxOptions.ServiceNotification);
         }
         public static string GetExceptionDetail(Exception ex)
         {
@@ -129,14 +116,11 @@ namespace AliV2CR
             using (var responseStream = responsed.GetResponseStream())
             using (var fsd = new FileStream(FileFullName, FileMode.Create, FileAccess.Write))
             {
-                var length = responsed.ContentLength;
-                long index = 0;
                 byte[] bufferd = new byte[1024];             //分段下载 
 
                 int i = responseStream.Read(bufferd, 0, bufferd.Length);
                 while (i > 0)
                 {
-                    index = i + index;
                     Application.DoEvents();
                     fsd.Write(bufferd, 0, i);
                     fsd.Flush();
@@ -151,11 +135,7 @@ namespace AliV2CR
         }
         public static DateTime ToUtcPlus8(DateTime dtin)
         {
-            DateTime ret;
-            DateTime dtu;
-            dtu = dtin.ToUniversalTime();
-            ret = dtu.AddHours(8);
-            return ret;
+            return dtin.ToUniversalTime().AddHours(8);
         }
     }
 }

@@ -771,8 +771,7 @@ namespace GalriNex
                 Object[] objCustomAttribute = Assembly.GetExecutingAssembly().GetCustomAttributes(typeof(AssemblyFileVersionAttribute), false);
                 if (objCustomAttribute.Length > 0)
                 {
-                    AssemblyFileVersionAttribute attribute = (AssemblyFileVersionAttribute)objCustomAttribute[0];
-                    sRevValue = attribute.Version;
+                    sRevValue = ((AssemblyFileVersionAttribute)objCustomAttribute[0]).Version;
                 }
             }
             catch
@@ -875,8 +874,7 @@ namespace GalriNex
                 EvmetorPayInfo securty_payinfo = EvmeTorPay.EvmetorPayUtil.MakeModel(payinfo);
                 GLog.WLog("创建二维码开始");
                 string strJsoPayinfo = Newtonsoft.Json.JsonConvert.SerializeObject(securty_payinfo);
-                string url = payinfo.server_ip;
-                string reqUrl = "http://" + url + ":" + GParam._evmetorPayPort + "/sisspay/tradeprecreate";
+                string reqUrl = "http://" + payinfo.server_ip + ":" + GParam._evmetorPayPort + "/sisspay/tradeprecreate";
                 string retJson = MU.HttpReq(reqUrl, strJsoPayinfo, 30);
                 GLog.WLog("创建二维码结束：" + retJson);
                 EvmetorWxpayWCF.EvmetorPayRetInfo evmetorPayRetInfo = null;
@@ -929,8 +927,7 @@ namespace GalriNex
                 EvmetorPayInfo securty_payinfo = EvmeTorPay.EvmetorPayUtil.MakeModel(payinfo);
                 GLog.WLog("创建二维码开始");
                 string strJsoPayinfo = Newtonsoft.Json.JsonConvert.SerializeObject(securty_payinfo);
-                string url = payinfo.server_ip;
-                string reqUrl = "http://" + url + ":" + GParam._evmetorPayPort + "/sisspay/tradequery";
+                string reqUrl = "http://" + payinfo.server_ip + ":" + GParam._evmetorPayPort + "/sisspay/tradequery";
                 string retJson = MU.HttpReq(reqUrl, strJsoPayinfo, 30);
                 GLog.WLog("创建二维码结束：" + retJson);
                 EvmetorWxpayWCF.EvmetorPayRetInfo evmetorPayRetInfo = null;

@@ -406,12 +406,10 @@ namespace GalriNex
             { softdogid = "00000000"; }
             if (softdogid.Length > 8)
             { softdogid = softdogid.Substring(0, 8); }
-            string flowno = payinfo.flow_no;
             string rd = String.Empty;
             for (int i = 1; i <= GParam.RandomNoLen; i++)
             { rd += res.Next(10); }
-            var no = softdogid + payinfo.branch_no + flowno + rd;
-            return no;
+            return softdogid + payinfo.branch_no + payinfo.flow_no + rd;
         }
         public void BarCodePay(EvmetorPayInfo payinfo, EvmetorPayInfo copyPay)
         {
