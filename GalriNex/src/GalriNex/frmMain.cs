@@ -536,19 +536,19 @@ namespace GalriNex
                 string filefullname=Path.Combine(HisPath,fname);
                 if (File.Exists(filefullname))
                 {
-                    string WriteData="";
+                    string HistoryData="";
                     using (FileStream fileStream = new FileStream(filefullname, FileMode.Open, FileAccess.Read))
                     {
                         using (StreamReader streamReader = new StreamReader(fileStream))
                         {
-                            WriteData = streamReader.ReadToEnd();
+                            HistoryData = streamReader.ReadToEnd();
                         }
                     }
-                    if (!string.IsNullOrEmpty(WriteData)&&!string.IsNullOrEmpty(WriteData.Trim()))
+                    if (!string.IsNullOrEmpty(HistoryData)&&!string.IsNullOrEmpty(HistoryData.Trim()))
                     {
                         try
                         {
-                            lst = JsonConvert.DeserializeObject<List<EvmeTorPay.history_order>>(WriteData);
+                            lst = JsonConvert.DeserializeObject<List<EvmeTorPay.history_order>>(HistoryData);
                             dgvMain.DataSource = lst.ToDataTable();
                             dgvMain.Sort(dgvMain.Columns["col_order_time"], ListSortDirection.Descending);
                         }
